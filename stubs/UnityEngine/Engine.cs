@@ -7,8 +7,8 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public static class Engine {
-		internal static readonly List<Component> behaviours = new List<Component>();
-		private static readonly HashSet<Component> s_started = new HashSet<Component>();
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		private static readonly HashSet<MonoBehaviour> s_started = new HashSet<MonoBehaviour>();
 		
 		public static int frame { get; private set; }
 		
@@ -31,24 +31,24 @@ namespace UnityEngine {
 			Input.key = key;
 			frame++;
 			Time.deltaTime = Time.timeScale / Application.targetFrameRate;
-			foreach(Component behaviour in Live()) {
+			foreach(MonoBehaviour behaviour in Live()) {
 				if(s_started.Add(behaviour)) {
 					Send(behaviour, "Start");
 				}
 			}
-			foreach(Component behaviour in Live()) {
+			foreach(MonoBehaviour behaviour in Live()) {
 				Send(behaviour, "Update");
 			}
 			Physics.Step();
-			foreach(Component behaviour in Live()) {
+			foreach(MonoBehaviour behaviour in Live()) {
 				Send(behaviour, "LateUpdate");
 			}
 			Time.unscaledTime += 1.0f / Application.targetFrameRate;
 			Input.key = KeyCode.None;
 		}
 		
-		static List<Component> Live() {
-			return behaviours.FindAll(b => ((Behaviour)b).enabled && b.gameObject.activeInHierarchy);
+		static List<MonoBehaviour> Live() {
+			return behaviours.FindAll(b => b.enabled && b.gameObject.activeInHierarchy);
 		}
 		
 		internal static List<T> All<T>() where T : Component {

@@ -43,9 +43,10 @@ namespace UnityEngine {
 			T component = new T();
 			component.gameObject = this;
 			components.Add(component);
-			if(component is MonoBehaviour) {
-				Engine.behaviours.Add(component);
-				Engine.Send(component, "Awake");
+			MonoBehaviour script = component as MonoBehaviour;
+			if(script != null) {
+				Engine.behaviours.Add(script);
+				Engine.Send(script, "Awake");
 			}
 			return component;
 		}
