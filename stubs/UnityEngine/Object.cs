@@ -27,9 +27,6 @@ namespace UnityEngine {
 			transform = AddComponent<Transform>();
 		}
 		
-		public bool activeSelf {
-			get { return m_active; }
-		}
 		public bool activeInHierarchy {
 			get { return m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
