@@ -24,9 +24,10 @@ public class Player_CollisionController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Falling below the bottom of the screen also counts as a crash; this can run on every
-		// frame until the state leaves PLAY.
-		if(playerCamera.WorldToScreenPoint(playerCollider.bounds.center).y < 0.0f) {
+		// Falling below the bottom of the screen also counts as a crash, in PLAY only, so it
+		// stops once the state leaves PLAY.
+		if(Manager_Game.Instance.CurrentState == Manager_Game.GameStates.PLAY
+				&& playerCamera.WorldToScreenPoint(playerCollider.bounds.center).y < 0.0f) {
 			HandlePlayerCollision();
 		}
 	}

@@ -185,8 +185,9 @@ public class GameTests : IDisposable {
 		Start("BestScore=5\n");
 		Fall();
 		Assert.True(Player.position.y < -5.0f);
-		Assert.Contains("audio: HitSound plays hit", m_output.ToString());
 		Do("2");
+		// The fallen player is out of PLAY, so the hit is not played again.
+		Assert.Equal(1, Count("audio: HitSound plays hit"));
 		Assert.Equal("0", Game.gameOverMenu.currentScoreLabel.text);
 		Assert.Equal("5", Game.gameOverMenu.bestScoreLabel.text);
 		Assert.Contains("BestScore=5", Saved);
@@ -196,7 +197,6 @@ public class GameTests : IDisposable {
 	public void Job07_AKeyOrTheRetryButtonGoesBackToTheMenu() {
 		Start();
 		Fall();
-		// The fallen player sends GAMEOVER every frame; the key must still win.
 		Do("5", "key Space", "2");
 		Assert.Equal(MENU, Game.CurrentState);
 		Assert.True(Shown("MainMenu"));
