@@ -244,6 +244,12 @@ public class Manager_Game : MonoBehaviour {
 		// hide menu
 		pauseMenu.HideMenu();
 		
+		// Resuming carries on the running level: only the HUD comes back, the obstacles stay.
+		if(m_currentState == GameStates.PLAY) {
+			ingameHUD.ShowMenu();
+			targetState = State_Play;
+		}
+		
 		// advance state to target state
 		m_gameState = targetState;
 	}

@@ -63,10 +63,10 @@ public class GameTests : IDisposable {
 		}
 	}
 	
-	// A resume lays the obstacles out anew and sends the one already seen behind the last, which
-	// leaves the player room to fall below the screen.
+	// The README's run: two flaps and a pause, then the player drops through the first gap and
+	// below the screen.
 	void Fall() {
-		Do("key Space", "20", "key Escape", "3", "key Escape");
+		Do("key Space", "10", "key Space", "10", "key Escape", "2", "key Escape");
 		RunUntilGameOver();
 	}
 	
@@ -188,7 +188,7 @@ public class GameTests : IDisposable {
 		Do("2");
 		// The fallen player is out of PLAY, so the hit is not played again.
 		Assert.Equal(1, Count("audio: HitSound plays hit"));
-		Assert.Equal("0", Game.gameOverMenu.currentScoreLabel.text);
+		Assert.Equal("1", Game.gameOverMenu.currentScoreLabel.text);
 		Assert.Equal("5", Game.gameOverMenu.bestScoreLabel.text);
 		Assert.Contains("BestScore=5", Saved);
 	}
@@ -224,12 +224,16 @@ public class GameTests : IDisposable {
 		Assert.Equal(0.0f, Time.timeScale);
 		Assert.True(Shown("Pause"));
 		Vector3 position = Player.position;
+		float obstacleX = Obstacle(0).x;
 		Do("5");
 		Assert.Equal(position, Player.position);
 		Do("key Escape", "2");
 		Assert.Equal(PLAY, Game.CurrentState);
 		Assert.Equal(1.0f, Time.timeScale);
 		Assert.False(Shown("Pause"));
+		// The run carries on: the HUD is back and the obstacles move on from where they stopped.
+		Assert.True(Shown("HUD"));
+		Assert.InRange(obstacleX - Obstacle(0).x, 0.1f, 1.0f);
 		
 		Do("click PauseButton", "2");
 		Assert.Equal(PAUSE, Game.CurrentState);
