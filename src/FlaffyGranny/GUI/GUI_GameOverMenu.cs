@@ -17,9 +17,6 @@ namespace FlaffyGranny.GUI {
 				curAnchor.SetActive(true);
 			}
 			
-			// Read before comparing because the HUD has already raised BestScore during play.
-			int lastBestScore = Manager_Game.Instance.ingameHUD.BestScore;
-			
 			currentScoreLabel.text = Manager_Game.Instance.ingameHUD.CurScore.ToString();
 			bestScoreLabel.text = Manager_Game.Instance.ingameHUD.BestScore.ToString();
 
@@ -27,7 +24,7 @@ namespace FlaffyGranny.GUI {
 			if(Manager_Game.Instance.ingameHUD.BestScore > oldBestScore)
 			{
 				// Saved only when above the stored value, so a lower best never overwrites it.
-				PlayerPrefs.SetInt("BestScore", lastBestScore);
+				PlayerPrefs.SetInt("BestScore", Manager_Game.Instance.ingameHUD.BestScore);
 				PlayerPrefs.Save();
 			}
 			Application.ExternalCall("kongregate.stats.submit", "Score", Manager_Game.Instance.ingameHUD.CurScore);
