@@ -145,7 +145,7 @@ public class Manager_Game : MonoBehaviour {
 		}
 	}
 	
-	void OnApplicationFocus(bool lostFocus) {
+	void OnApplicationFocus(bool hasFocus) {
 		if(this.CurrentState == GameStates.PLAY)
 		{
 			this.SetTargetState(GameStates.PAUSE);
