@@ -88,7 +88,7 @@ public class GameTests : IDisposable {
 	
 	//-----------------------------------------------------------------
 	[Fact]
-	public void Job01_StartShowsTheMenuPlaysTheIntroAndAsksThePageForTheApi() {
+	public void StartShowsTheMenuPlaysTheIntroAndAsksThePageForTheApi() {
 		Start();
 		Assert.Equal(MENU, Game.CurrentState);
 		Assert.True(Shown("MainMenu"));
@@ -98,7 +98,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job02_AnyKeyButEscapeInTheMenuStartsARun() {
+	public void AnyKeyButEscapeInTheMenuStartsARun() {
 		Start();
 		Do("key Escape", "2");
 		Assert.Equal(MENU, Game.CurrentState);
@@ -114,7 +114,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job03_AKeyInPlayBouncesThePlayerAndFarts() {
+	public void AKeyInPlayBouncesThePlayerAndFarts() {
 		Start();
 		Do("key Space", "30");
 		Assert.True(Player.rigidbody.velocity.y < 0.0f);
@@ -124,7 +124,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job04_ObstaclesSpeedUpAndGoBackBehindTheLastOnceSeen() {
+	public void ObstaclesSpeedUpAndGoBackBehindTheLastOnceSeen() {
 		Start();
 		Do("key Space", "2");
 		Vector3 first = Obstacle(0);
@@ -146,7 +146,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job05_PassingAGapScoresAndTheBestFollows() {
+	public void PassingAGapScoresAndTheBestFollows() {
 		Start();
 		Do("key Space", "2");
 		Fly(0.0f, () => Game.ingameHUD.CurScore > 0);
@@ -157,7 +157,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job06_CrashingIntoAPieceEndsTheRunAndSavesTheNewBest() {
+	public void CrashingIntoAPieceEndsTheRunAndSavesTheNewBest() {
 		Start();
 		Do("key Space", "2");
 		Fly(0.0f, () => Game.ingameHUD.CurScore > 0);
@@ -181,7 +181,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job06_FallingBelowTheScreenEndsTheRunButKeepsAHigherSavedBest() {
+	public void FallingBelowTheScreenEndsTheRunButKeepsAHigherSavedBest() {
 		Start("BestScore=5\n");
 		Fall();
 		Assert.True(Player.position.y < -5.0f);
@@ -194,7 +194,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job07_AKeyOrTheRetryButtonGoesBackToTheMenu() {
+	public void AKeyOrTheRetryButtonGoesBackToTheMenu() {
 		Start();
 		Fall();
 		Do("5", "key Space", "2");
@@ -215,7 +215,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job08_EscapeButtonsAndFocusLossPauseAndResume() {
+	public void EscapeButtonsAndFocusLossPauseAndResume() {
 		Start();
 		Do("key Space", "2");
 		// The second Escape comes while the clock still runs, so it does not resume.
@@ -247,7 +247,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job09_MusicAndSoundTogglesMuteAndLastToTheNextStart() {
+	public void MusicAndSoundTogglesMuteAndLastToTheNextStart() {
 		Start();
 		Audio_MusicPlayer music = Game.pauseMenu.musicAudio;
 		Do("key Space", "2", "key Escape", "2", "click MusicButton", "click SoundButton");
@@ -270,7 +270,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job10_TheMainTrackStartsOnceWhenTheIntroEnds() {
+	public void TheMainTrackStartsOnceWhenTheIntroEnds() {
 		Start();
 		Do("57");
 		Assert.Equal(0, Count("audio: MainMusic plays"));
@@ -282,7 +282,7 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job11_TheBackgroundScrollsWrapsAndStopsAtGameOver() {
+	public void TheBackgroundScrollsWrapsAndStopsAtGameOver() {
 		Start();
 		Transform[] parts = Program.scene.background.ToArray();
 		float x = parts[1].position.x;
@@ -299,14 +299,14 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job12_MoreGamesOpensTheEscapedUrl() {
+	public void MoreGamesOpensTheEscapedUrl() {
 		Start();
 		Do("click MoreGames");
 		Assert.Equal(1, Count(@"page: eval window.open('https://games.example.com/granny\'s\\more','_blank')"));
 	}
 	
 	[Fact]
-	public void Job13_ThePortalLoginIsKept() {
+	public void ThePortalLoginIsKept() {
 		Start();
 		Do("send Game OnKongregateAPILoaded 7|ann|tok");
 		Assert.Equal(7, Field(Game, "userId"));
@@ -316,14 +316,14 @@ public class GameTests : IDisposable {
 	}
 	
 	[Fact]
-	public void Job14_TheViewportCameraTakesTheRectangleBetweenItsAnchors() {
+	public void TheViewportCameraTakesTheRectangleBetweenItsAnchors() {
 		Start();
 		Assert.Equal(new Rect(0.65f, 0.6f, 0.3f, 0.3f), Program.scene.viewportCamera.rect);
 		Assert.Equal(0.3f, Program.scene.viewportCamera.orthographicSize, 3);
 	}
 	
 	[Fact]
-	public void Job15_TheBestScoreIsShownAtTheNextStart() {
+	public void TheBestScoreIsShownAtTheNextStart() {
 		Start();
 		Do("key Space", "2");
 		Fly(0.0f, () => Game.ingameHUD.CurScore > 0);
