@@ -9,10 +9,6 @@ using UnityEngine;
 [AddComponentMenu("NGUI/UI/Viewport Camera")]
 public class UIViewport : MonoBehaviour
 {
-	/// <summary>
-	/// Screen y grows upward, so br.y is the bottom edge. E.g. tl (100,500), br (300,200) on a
-	/// 1000x1000 screen gives rect (0.1, 0.2, 0.2, 0.3).
-	/// </summary>
 	public Camera sourceCamera;
 	public Transform topLeft;
 	public Transform bottomRight;
@@ -30,6 +26,10 @@ public class UIViewport : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Screen y grows upward, so br.y is the bottom edge. E.g. tl (100,500), br (300,200) on a
+	/// 1000x1000 screen gives rect (0.1, 0.2, 0.2, 0.3).
+	/// </summary>
 	void LateUpdate ()
 	{
 		if (topLeft != null && bottomRight != null)
